@@ -69,7 +69,7 @@ namespace Valmetix.Avalonia
             var cbFreq = this.FindControl<ComboBox>("cbFreq");
             // These strings must match the converter output "{0} Hz" exactly, e.g. a probe tone of
             // 1000 becomes "1000 Hz", or the selection will not show.
-            cbFreq.Items = new List<string>() { "226 Hz", "1000 Hz" };
+            cbFreq.ItemsSource = new List<string>() { "226 Hz", "1000 Hz" };
             Binding binding = new Binding("Protocol.TympProbeTone", BindingMode.TwoWay);
             binding.Converter = new FormattedIntConverter();
             binding.ConverterParameter = "{0} Hz";
@@ -227,9 +227,8 @@ namespace Valmetix.Avalonia
                     break;
             }
 
-            var assets = AvaloniaLocator.Current.GetService<IAssetLoader>();
             var uri = new Uri(path, UriKind.RelativeOrAbsolute);
-            return new Bitmap(assets.Open(uri));
+            return new Bitmap(AssetLoader.Open(uri));
             
         }
 

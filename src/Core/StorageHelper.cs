@@ -1,0 +1,24 @@
+namespace Valmetix
+{
+    using System;
+    using System.IO;
+    using System.Reflection;
+
+    public static class StorageHelper
+    {
+        public static string DataFolder { get; } =
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Valmetix");
+
+        /// <summary>
+        /// Product and version of the program, e.g. "Valmetix 1.0.0"; useA gives the four-part
+        /// assembly version.
+        /// </summary>
+        public static string GetSoftwareNameVersion(bool useA)
+        {
+            Assembly assembly = typeof(StorageHelper).Assembly;
+            Version version = assembly.GetName().Version;
+            string product = assembly.GetCustomAttribute<AssemblyProductAttribute>().Product;
+            return product + " " + (useA ? version.ToString() : version.ToString(3));
+        }
+    }
+}
