@@ -228,7 +228,8 @@ namespace Valmetix.Avalonia
             }
 
             var uri = new Uri(path, UriKind.RelativeOrAbsolute);
-            return new Bitmap(AssetLoader.Open(uri));
+            using (Stream stream = AssetLoader.Open(uri))
+                return new Bitmap(stream);
             
         }
 
