@@ -30,7 +30,7 @@ namespace Valmetix.Avalonia
         public MainWindow()
         {
             InitializeComponent();
-            Title = StorageHelper.GetSoftwareNameVersion(useA: false);
+            Title = StorageHelper.GetSoftwareNameVersion(useAssemblyVersion: false);
             brain = DataContext as MainBrain;
             this.FindControl<TabControl>("tabControlSidebar").SelectionChanged += Sidebar_SelectionChanged;
             this.FindControl<TabControl>("tabControlMain").SelectionChanged += MainTab_SelectionChanged;

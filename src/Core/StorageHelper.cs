@@ -10,15 +10,15 @@ namespace Valmetix
             Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Valmetix");
 
         /// <summary>
-        /// Product and version of the program, e.g. "Valmetix 1.0.0"; useA gives the four-part
-        /// assembly version.
+        /// Product and version of the program, e.g. "Valmetix 1.0.0"; useAssemblyVersion gives the
+        /// four-part assembly version.
         /// </summary>
-        public static string GetSoftwareNameVersion(bool useA)
+        public static string GetSoftwareNameVersion(bool useAssemblyVersion)
         {
             Assembly assembly = typeof(StorageHelper).Assembly;
             Version version = assembly.GetName().Version;
             string product = assembly.GetCustomAttribute<AssemblyProductAttribute>().Product;
-            return product + " " + (useA ? version.ToString() : version.ToString(3));
+            return product + " " + (useAssemblyVersion ? version.ToString() : version.ToString(3));
         }
     }
 }
